@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using GooDocsOrganizer.Converters.DatabaseConverters;
-using GooDocsOrganizer.Model.FileApi;
 using GooDocsOrganizer.Repositories;
 using LocalDatabase;
 using LocalDatabase.Controllers.TableControllers;

@@ -12,9 +12,7 @@ using System.Net.WebSockets;
 using System.Net.Http;
 
 using Xamarin.Forms;
-using PanCardView;
 using GooDocsOrganizer.Views.Pages;
-using SkiaSharp;
 
 namespace GooDocsOrganizer.Controllers
 {

@@ -1,6 +1,5 @@
 using System;
 using GooDocsOrganizer.Model;
-using GooDocsOrganizer.ViewModels;
 using GooDocsOrganizer.Views.Dialogs;
 using Xamarin.Forms;
 

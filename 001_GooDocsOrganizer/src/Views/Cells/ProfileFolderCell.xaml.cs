@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using GooDocsOrganizer.Helpers;
-using GooDocsOrganizer.Models;
 
 namespace GooDocsOrganizer.Views.Cells
 {

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using GoogleDriveRestAPI.Models;
 
 using FFImageLoading.Forms;
 using Sharpnado.Shades;

@@ -1,7 +1,6 @@
 using GooDocsOrganizer.ViewModel;
 using System.Collections.Generic;
 using System.Linq;
-using VRFrame;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using GooDocsOrganizer.Views.Lists;
-using VRFrame;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,4 @@
 using System;
-using GooDocsOrganizer.Logic;
 using GooDocsOrganizer.Model;
 using GooDocsOrganizer.Repositories;
 using GooDocsOrganizer.ViewModel;

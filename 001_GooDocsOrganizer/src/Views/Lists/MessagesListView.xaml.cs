@@ -1,4 +1,3 @@
-using GooDocsOrganizer.DataStaticParameters;
 using GooDocsOrganizer.Views.Pages;
 using GooDocsOrganizer.ViewModel;
 using Xamarin.Forms;
