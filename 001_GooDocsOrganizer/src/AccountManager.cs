@@ -80,7 +80,9 @@ namespace GooDocsOrganizer
 
         private async Task SaveToDatabase(Model.UserProfile profile)
         {
-            profile.DBId = await ProfilesTableController.SaveAsync(profile.ToDatabaseProfile());
+            var dbProfile = profile.ToDatabaseProfile();
+            await ProfilesTableController.SaveAsync(dbProfile);
+            profile.DBId = dbProfile.ID;
         }
 
         private void DeleteFromDatabase(Model.UserProfile profile)

@@ -122,6 +122,19 @@ namespace GooDocsOrganizer.Controllers
             return list;
         }
 
+        /// <summary>
+        /// The same owner, type and sort steps over the given list, e.g. the search results.
+        /// </summary>
+        public static List<DriveFile> Filter(List<DriveFile> list, SearchParams searchParams)
+        {
+            FilterController filterController = new FilterController();
+
+            list = filterController.FilterByOwner(list);
+            list = filterController.FilterByDocType(list);
+            list = Views.Dialogs.SortDialog.Sort(list);
+
+            return list;
+        }
 
     }
 }

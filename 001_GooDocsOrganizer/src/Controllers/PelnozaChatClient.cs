@@ -120,6 +120,7 @@ namespace GooDocsOrganizer.Controllers
                 // Each received chunk refreshes the open chat page, if there is one.
                 if(Views.Pages.ChatPage.Instance != null)
                     Views.Pages.ChatPage.Instance.UpdateMessagesAsync();
+                await App.pelnozaService.SetBadgeNumeberAsync();
             }
             while (result.EndOfMessage == false);
         }

@@ -6,6 +6,11 @@ namespace GooDocsOrganizer.ViewModel
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
+        public BaseViewModel()
+        {
+            ViewModelsHolder.Register(this);
+        }
+
         protected void OnPropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

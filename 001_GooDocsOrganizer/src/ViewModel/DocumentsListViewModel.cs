@@ -310,7 +310,7 @@ namespace GooDocsOrganizer.ViewModel
 			{
 				if (SortDialog.sortType == SortType.TITLE || SortDialog.sortType == SortType.PROFILE || SortDialog.sortType == SortType.TYPE)
 					return 0;
-				else if (SortDialog.order == OrderType.ASCENDING)
+				else if (SortDialog.order == SortOrder.ASC)
 					return 0;
 				else
 					return 180;

@@ -49,6 +49,10 @@ namespace LocalDatabase.Model
         public string Email { get; set; }
         public string Picture { get; set; }
 		public string RefreshToken { get; set; }
+        /// <summary>
+        /// The service the profile signed in with (GooDocsOrganizer.Model.DriveType as a number).
+        /// </summary>
+        public int DriveType { get; set; }
     }
     /// <summary>
     /// Has a FileId column, so Select works for this table as for DriveFile and Permission.

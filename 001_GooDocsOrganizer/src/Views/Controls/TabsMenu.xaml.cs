@@ -77,7 +77,7 @@ namespace GooDocsOrganizer.Views.Controls
         void Select(StackLayout button)
         {
             button.BackgroundColor = SelectedColor;
-            ((button.Children[0] as StackLayout).Children[1] as BoxView).IsVisible = true;
+            ((button.Children[0] as StackLayout).Children[1] as Label).IsVisible = true;
             (button.Children[1] as BoxView).BackgroundColor = BarColor;
             ((button.Children[0] as StackLayout).Children[0] as FFImageLoading.Forms.CachedImage).Transformations = new System.Collections.Generic.List<FFImageLoading.Work.ITransformation>()
                 {
@@ -92,7 +92,7 @@ namespace GooDocsOrganizer.Views.Controls
         void Unselect(StackLayout button)
         {
             button.BackgroundColor = Color.Transparent;
-            ((button.Children[0] as StackLayout).Children[1] as BoxView).IsVisible = false;
+            ((button.Children[0] as StackLayout).Children[1] as Label).IsVisible = false;
             (button.Children[1] as BoxView).BackgroundColor = Color.Transparent;
             ((button.Children[0] as StackLayout).Children[0] as FFImageLoading.Forms.CachedImage).Transformations = new System.Collections.Generic.List<FFImageLoading.Work.ITransformation>()
                 {

@@ -42,7 +42,7 @@ namespace GooDocsOrganizer.Views.Dialogs
         {
             // Only Google files open in the in-app viewer; any other drive type opens its web page
             // by file id.
-            if(file.DriveType == DriveType.Google)
+            if(file.DriveType == DriveType.GOOGLE)
             {
                 await App.navigation.PushAsync(new Pages.ItemViewPage(file.Id));
             }
@@ -54,7 +54,7 @@ namespace GooDocsOrganizer.Views.Dialogs
 
         async void Edit_Clicked(object s, EventArgs e)
         {
-            if(file.DriveType == DriveType.Google)
+            if(file.DriveType == DriveType.GOOGLE)
             {
                 string docId = file.Id;
                 string urlPart = "docs.google.com/document/d/" + docId + "/edit";
