@@ -10,7 +10,7 @@ namespace Phone
     /// <summary>
     /// The phone's UI thread: runs posted work one item at a time and knows when it has gone quiet.
     /// </summary>
-    public sealed class MainThread : SynchronizationContext
+    sealed class MainThread : SynchronizationContext
     {
         readonly BlockingCollection<(Action Work, bool Tick)> queue = new BlockingCollection<(Action, bool)>();
         readonly Thread thread;

@@ -25,7 +25,7 @@ namespace Phone
         readonly HttpClient http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
         readonly List<Alert> alerts = new List<Alert>();
         readonly Dictionary<WebView, (int Load, string Address, string Text)> pages = new Dictionary<WebView, (int, string, string)>();
-        readonly HashSet<NavigationPage> navigationPages = new HashSet<NavigationPage>();
+        readonly HashSet<Element> hooked = new HashSet<Element>();
         PhoneOutput output;
         MainThread main;
 
@@ -163,7 +163,9 @@ namespace Phone
         {
             if (element is VisualElement visual)
                 visual.IsPlatformEnabled = true;
-            if (element is NavigationPage navigation && navigationPages.Add(navigation))
+            if (!(element is NavigationPage || element is WebView) || !hooked.Add(element))
+                return;
+            if (element is NavigationPage navigation)
             {
                 navigation.Pushed += (s, e) =>
                 {
@@ -258,6 +260,8 @@ namespace Phone
 
         void Show(Alert alert)
         {
+            if (Application.Current != App)
+                return;
             alert.Buttons = alert.Buttons.Where(b => b != null).ToArray();
             lock (alerts)
                 alerts.Add(alert);
@@ -336,7 +340,8 @@ namespace Phone
                 try
                 {
                     // The phone's only network is this machine, where the stand-in servers run.
-                    if (!new Uri(address).IsLoopback)
+                    var uri = new Uri(address);
+                    if ((uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps) && !uri.IsLoopback)
                         throw new HttpRequestException("no network beyond this machine");
                     using (var response = await http.GetAsync(address))
                     {

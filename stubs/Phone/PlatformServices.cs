@@ -67,8 +67,7 @@ namespace Phone
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
             throw new NotSupportedException("the phone draws no images: " + uri);
 
-        public IIsolatedStorageFile GetUserStoreForApplication() =>
-            throw new NotSupportedException("the phone has no isolated storage");
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStore();
 
         public void OpenUriAction(Uri uri) => Console.WriteLine("open " + uri);
 
@@ -161,5 +160,20 @@ namespace Phone
     sealed class NativeFunctions : INativeFunctions
     {
         public void SetBadgeNumber(int num) => Console.WriteLine("badge " + num);
+    }
+
+    /// <summary>
+    /// The app's own storage: a folder under its data folder (Forms caches downloaded images there).
+    /// </summary>
+    sealed class AppStore : IIsolatedStorageFile
+    {
+        static string Full(string path) => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "store", path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTime(Full(path))));
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 }
