@@ -138,6 +138,10 @@ namespace Phone
                     if (!TapAlert(rest) && !Ui.Tap(TopPage, rest))
                         Console.WriteLine("tap: nothing shows " + rest);
                     break;
+                case "doubletap":
+                    if (!Ui.Tap(TopPage, rest) || !Ui.Tap(TopPage, rest))
+                        Console.WriteLine("doubletap: nothing shows " + rest);
+                    break;
                 case "type":
                     if (!Ui.Type(TopPage, rest))
                         Console.WriteLine("type: no field " + rest);
@@ -149,7 +153,7 @@ namespace Phone
                     Quit = true;
                     break;
                 default:
-                    Console.WriteLine("commands: screen, tap TEXT, type FIELD TEXT, back, quit");
+                    Console.WriteLine("commands: screen, tap TEXT, doubletap TEXT, type FIELD TEXT, back, quit");
                     break;
             }
         }

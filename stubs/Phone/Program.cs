@@ -1,5 +1,5 @@
 // The stand-in phone (the host a phone head would be): `dotnet run --project stubs/Phone` starts
-// the app and reads the user's lines from standard input (screen, tap TEXT, type FIELD TEXT, back, quit).
+// the app and reads the user's lines from standard input (screen, tap TEXT, doubletap TEXT, type FIELD TEXT, back, quit).
 using System;
 
 namespace Phone
