@@ -32,6 +32,12 @@ namespace Phone
                         listView.NotifyRowTapped(Index, null);
                     return true;
                 }
+                if (List is SelectableItemsView multiple && multiple.SelectionMode == SelectionMode.Multiple)
+                {
+                    if (!multiple.SelectedItems.Remove(Item))
+                        multiple.SelectedItems.Add(Item);
+                    return true;
+                }
                 if (List is SelectableItemsView selectable && selectable.SelectionMode != SelectionMode.None)
                 {
                     selectable.SelectedItem = Item;

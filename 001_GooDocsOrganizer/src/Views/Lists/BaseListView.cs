@@ -25,6 +25,19 @@ namespace GooDocsOrganizer.Views.Lists
             list?.ScrollTo(visibleItemIndex, -1, ScrollToPosition.MakeVisible, false);
         }
 
+        /// <summary>
+        /// Shows the thumbnails in place of the list, or the list in place of the thumbnails, at
+        /// the same row.
+        /// </summary>
+        protected void SwitchList_Clicked(object sender, EventArgs e)
+        {
+            BaseListView other = this is DocumentsListView ? (BaseListView)ThumbnailsListView.shared : DocumentsListView.shared;
+            IsVisible = false;
+            other.IsVisible = true;
+            other.visibleItemIndex = visibleItemIndex;
+            other.ScrollList();
+        }
+
         protected virtual void Filters_Clicked(object sender, EventArgs e)
         {
             App.MainLayout.Children.Add(new FiltersDialog(BindingContext as DocumentsListViewModel));

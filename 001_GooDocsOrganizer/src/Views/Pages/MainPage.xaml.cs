@@ -31,6 +31,8 @@ namespace GooDocsOrganizer.Views.Pages
 
             TabContent.Content = documentsPage;
             Tabs.SelectionChanged += Tabs_SelectionChanged;
+            // A file's history is read from the loaded activities.
+            Repositories.ActivityRepository.LoadActivitiesAsync();
         }
 
         protected override void OnAppearing()
