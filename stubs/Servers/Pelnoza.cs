@@ -85,6 +85,8 @@ public static class Pelnoza
             u.People = b.People;
             return Results.Ok(b.People.Distinct().Select(e => (e, s.Users.Find(x => e != null && Same(x.Email, e)))).Where(p => p.Item2 != null).ToDictionary(p => p.e, p => p.Item2.Id));
         }));
+        // A user as the service holds them (people, token, last visit), for checks; the app does not call it.
+        app.MapGet("/users/{id}", (string id) => WithUser(id, u => Results.Ok(u)));
         app.MapPost("/users/{id}/token", (string id, Body b) => WithUser(id, u => { u.Token = b.Token; return Results.Ok(); }));
 
         // Groups made by the user of that email.

@@ -27,7 +27,7 @@ namespace GooDocsOrganizer.Tests
         public string Run(params string[] lines)
         {
             // tests/GooDocsOrganizer.Tests/bin/CONFIGURATION/net10.0/
-            var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Parent.Name;
+            var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
             var start = new ProcessStartInfo("dotnet", Path.Combine(Root, "stubs", "Phone", "bin", configuration, "net10.0", "Phone.dll"))
             {
                 RedirectStandardInput = true,

@@ -47,9 +47,9 @@ namespace GooDocsOrganizer.Model
                     return mimeImage;
                 var mime = MimeType ?? "";
                 if (IsFolder) return "folder.png";
-                if (mime.Contains("document") || mime.Contains("msword")) return "i_doc.png";
                 if (mime.Contains("spreadsheet") || mime.Contains("excel")) return "i_sheet.png";
                 if (mime.Contains("presentation") || mime.Contains("powerpoint")) return "i_ppt.png";
+                if (mime.Contains("document") || mime.Contains("msword")) return "i_doc.png";
                 if (mime.ToLower().Contains("video")) return "i_video.png";
                 if (mime.ToLower().Contains("image") || mime.ToLower().Contains("photo")) return "i_photo.png";
                 if (mime.ToLower().Contains("audio")) return "i_audio.png";

@@ -215,6 +215,7 @@ namespace GooDocsOrganizer.ViewModel
 				MimeType = "folder",
 				Name = profile.Email,
 				MimeImage = profile.Picture,
+				UserProfile = profile,
 				IsProfileFolder = true
 			};
 		}
