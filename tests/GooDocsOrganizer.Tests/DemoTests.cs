@@ -212,7 +212,7 @@ namespace GooDocsOrganizer.Tests
         {
             var output = phone.Run("tap Demo", "tap Close", "tap menu.png", "screen", "tap Clear cache", "screen",
                 "back", "tap alex.demo@example.com", "screen");
-            output += phone.Run("tap Demo", "tap menu.png", "tap Share report", "tap Fix", "screen", "tap Remove public links",
+            output += phone.Run("tap Demo", "tap menu.png", "tap Share report", "tap Fix", "screen", "tap All public documents", "tap Remove public links",
                 "tap menu.png", "tap Share report", "screen");
             var screens = output.Split("page: ").Skip(1).ToArray();
             Assert.Contains("label: Alex Demo\n  label: alex.demo@example.com", screens[0]);
