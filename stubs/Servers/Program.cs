@@ -1,7 +1,7 @@
 // Stand-in for the online services the app calls: Google (sign-in, Drive v3, Drive Activity v2) and
 // Microsoft (sign-in, Graph for OneDrive). Each address arrives as /REALHOST/path; state is in memory,
 // seeded from data.json. Start: dotnet run --project stubs/Servers [--urls URL]
-// [--GOOGLE_ACCOUNT=EMAIL] [--MICROSOFT_ACCOUNT=EMAIL] (or the same names as environment variables).
+// [--GOOGLE_ACCOUNT=EMAIL] [--MICROSOFT_ACCOUNT=EMAIL] [--PELNOZA=off] (or the same names as environment variables).
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Servers;
@@ -31,5 +31,7 @@ app.MapPost("/admin/account", (string google, string microsoft) =>
         return Results.Json(state.Current);
     }
 });
-await Pelnoza.StartAsync(data);
+// --PELNOZA=off leaves the Pelnoza service stopped.
+if (builder.Configuration["PELNOZA"] != "off")
+    await Pelnoza.StartAsync(data);
 app.Run();

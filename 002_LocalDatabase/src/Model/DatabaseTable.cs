@@ -27,6 +27,7 @@ namespace LocalDatabase.Model
         public System.DateTime ModifiedByMeTime { get; set; }
         public bool OwnedByMe { get; set; }
         public string Parent { get; set; }
+        public bool ExplicitlyTrashed { get; set; }
     }
 
     public class Permission : DatabaseTable

@@ -20,6 +20,7 @@ namespace GooDocsOrganizer.Converters.DatabaseConverters
             fileConverted.ModifiedByMeTime = file.ModifiedByMeTime;
             fileConverted.OwnedByMe = file.OwnedByMe;
             fileConverted.Parent = file.Parent;
+            fileConverted.ExplicitlyTrashed = file.ExplicitlyTrashed;
 
             return fileConverted;
         }
@@ -37,7 +38,8 @@ namespace GooDocsOrganizer.Converters.DatabaseConverters
                 ViewedByMeTime = dbFile.ViewedByMeTime,
                 ModifiedByMeTime = dbFile.ModifiedByMeTime,
                 OwnedByMe = dbFile.OwnedByMe,
-                Parent = dbFile.Parent
+                Parent = dbFile.Parent,
+                ExplicitlyTrashed = dbFile.ExplicitlyTrashed
             };
 
             return file;
