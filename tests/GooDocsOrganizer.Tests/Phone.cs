@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
 
 namespace GooDocsOrganizer.Tests
 {
@@ -26,6 +27,15 @@ namespace GooDocsOrganizer.Tests
 
         public string Run(params string[] lines)
         {
+            using var process = Open(lines);
+            return Finish(process);
+        }
+
+        /// <summary>
+        /// Starts the phone on the lines and leaves it running; Printed gives what it printed so far.
+        /// </summary>
+        public Process Open(params string[] lines)
+        {
             // tests/GooDocsOrganizer.Tests/bin/CONFIGURATION/net10.0/
             var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
             var start = new ProcessStartInfo("dotnet", Path.Combine(Root, "stubs", "Phone", "bin", configuration, "net10.0", "Phone.dll"))
@@ -37,15 +47,35 @@ namespace GooDocsOrganizer.Tests
             start.Environment["XDG_DATA_HOME"] = DataFolder;
             foreach (var pair in Environment)
                 start.Environment[pair.Key] = pair.Value;
-            using var process = Process.Start(start);
+            var process = Process.Start(start);
+            printed[process] = new StringBuilder();
+            process.OutputDataReceived += (s, e) => { lock (printed[process]) printed[process].Append(e.Data).Append('\n'); };
             process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             foreach (var line in lines)
                 process.StandardInput.WriteLine(line);
+            return process;
+        }
+
+        readonly Dictionary<Process, StringBuilder> printed = new Dictionary<Process, StringBuilder>();
+
+        public string Printed(Process process)
+        {
+            lock (printed[process])
+                return printed[process].ToString();
+        }
+
+        /// <summary>
+        /// Types the lines, quits the phone and gives all it printed.
+        /// </summary>
+        public string Finish(Process process, params string[] lines)
+        {
+            foreach (var line in lines)
+                process.StandardInput.WriteLine(line);
             process.StandardInput.WriteLine("quit");
-            var output = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
-            return output;
+            return Printed(process);
         }
 
         public void Dispose()

@@ -27,7 +27,7 @@ namespace GooDocsOrganizer.Tests
     {
         public const string Address = "http://127.0.0.1:5081";
         public readonly string CertFile = Path.Combine(Path.GetTempPath(), "goodocs-test-" + Guid.NewGuid().ToString("N") + ".pem");
-        readonly Process process;
+        Process process;
         readonly HttpClient http = new HttpClient(new HttpClientHandler
         {
             AllowAutoRedirect = false,
@@ -37,6 +37,13 @@ namespace GooDocsOrganizer.Tests
         public Servers() : this("") { }
 
         internal Servers(string arguments)
+        {
+            Start(arguments);
+        }
+
+        public void Restart() => Start("");
+
+        void Start(string arguments)
         {
             var configuration = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar)).Parent.Name;
             var start = new ProcessStartInfo("dotnet", Path.Combine(Phone.Root, "stubs", "Servers", "bin", configuration, "net10.0", "Servers.dll") + " --urls " + Address + " " + arguments)
@@ -131,8 +138,11 @@ namespace GooDocsOrganizer.Tests
 
         public void Dispose()
         {
-            process.Kill(true);
-            process.WaitForExit();
+            if (!process.HasExited)
+            {
+                process.Kill(true);
+                process.WaitForExit();
+            }
             File.Delete(CertFile);
         }
     }
