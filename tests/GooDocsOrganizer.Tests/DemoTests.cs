@@ -94,7 +94,7 @@ namespace GooDocsOrganizer.Tests
             Assert.Equal(viewed.OrderByDescending(d => d), viewed);
             var modified = FileDates(screens[1]);
             Assert.Equal(modified.OrderBy(d => d), modified);
-            Assert.NotEqual(viewed.Length, 0);
+            Assert.NotEmpty(viewed);
         }
 
         /// <summary>
@@ -245,6 +245,17 @@ namespace GooDocsOrganizer.Tests
             Assert.Contains("label: alex.demo@example.com", screens[0]);
             Assert.Contains("page: LoginPage", "page: " + screens[1]);
             Assert.Contains("page: StartPage", "page: " + screens[2]);
+        }
+    
+        [Fact]
+        public void AnAppLinkShowsItsAddressInAnAlert()
+        {
+            // The link comes from the phone's system, so the phone runs in this process to hand it on.
+            System.Environment.SetEnvironmentVariable("XDG_DATA_HOME", phone.DataFolder);
+            var host = new global::Phone.PhoneHost();
+            host.Start();
+            host.App.SendOnAppLinkRequestReceived(new Uri("goodocsorganizer://open/doc-notes"));
+            Assert.Contains("alert: goodocsorganizer://open/doc-notes\n  goodocsorganizer://open/doc-notes\n  buttons: OK", host.Run("screen"));
         }
     }
 }
