@@ -11,6 +11,7 @@ namespace GooDocsOrganizer.Views.Pages
     public class BackGesturePage : ContentPage
     {
         readonly SwipeGestureRecognizer backSwipe = new SwipeGestureRecognizer() { Direction = SwipeDirection.Right };
+        Grid previousLayout;
 
         public BackGesturePage()
         {
@@ -25,6 +26,26 @@ namespace GooDocsOrganizer.Views.Pages
             base.OnPropertyChanged(propertyName);
             if (propertyName == ContentProperty.PropertyName && Content != null && !Content.GestureRecognizers.Contains(backSwipe))
                 Content.GestureRecognizers.Add(backSwipe);
+        }
+
+        /// <summary>
+        /// Dialogs opened while a page whose content is a Grid shows go over that Grid.
+        /// </summary>
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            if (Content is Grid grid)
+            {
+                previousLayout = App.MainLayout;
+                App.MainLayout = grid;
+            }
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            if (previousLayout != null)
+                App.MainLayout = previousLayout;
         }
 
         /// <summary>

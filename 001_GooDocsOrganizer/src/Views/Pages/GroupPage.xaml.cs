@@ -17,7 +17,6 @@ namespace GooDocsOrganizer.Views.Pages
     {
         readonly Group group;
         readonly GroupViewModel vm;
-        Grid previousLayout;
 
         public GroupPage(Group group)
         {
@@ -31,20 +30,6 @@ namespace GooDocsOrganizer.Views.Pages
             FilesList.ItemsSource = vm.FilesList;
             UsersList.ItemsSource = vm.UsersList;
             BindingContext = vm;
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            // Dialogs opened while this page shows go over it.
-            previousLayout = App.MainLayout;
-            App.MainLayout = MainLayout;
-        }
-
-        protected override void OnDisappearing()
-        {
-            base.OnDisappearing();
-            App.MainLayout = previousLayout;
         }
 
         void Rename_Clicked(object sender, EventArgs e)

@@ -14,27 +14,12 @@ namespace GooDocsOrganizer.Views.Pages
     public partial class UsersPage : BackGesturePage
     {
         readonly UsersViewModel vm = new UsersViewModel();
-        Grid previousLayout;
 
         public UsersPage()
         {
             InitializeComponent();
             NavigationPage.SetHasNavigationBar(this, false);
             BindingContext = vm;
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            // Dialogs opened while this page shows go over it.
-            previousLayout = App.MainLayout;
-            App.MainLayout = MainLayout;
-        }
-
-        protected override void OnDisappearing()
-        {
-            base.OnDisappearing();
-            App.MainLayout = previousLayout;
         }
 
         void Sort_Tapped(object sender, EventArgs e)
