@@ -36,10 +36,12 @@ namespace GooDocsOrganizer.Tests
             Assert.Contains("  row: anna.jpg | gdrive_color.png | anna.berg@example.com\n  row: folder.png | onedrive_color.png | max.fenn@example.org\n", screens[0]);
             Assert.Contains("  row: folder.png | onedrive_color.png | max.fenn@example.org\n  row: anna.jpg | gdrive_color.png | anna.berg@example.com\n", screens[1]);
 
-            var restart = phone.Run("screen", "tap max.fenn@example.org", "screen");
+            var restart = phone.Run("screen", "tap max.fenn@example.org", "screen", "type Search Talk", "screen");
             Assert.Contains("row: folder.png | onedrive_color.png | max.fenn@example.org", restart);
             Assert.Contains("row: anna.jpg | gdrive_color.png | anna.berg@example.com", restart);
-            Assert.Contains("row: i_ppt.png | onedrive_color.png | Talk.pptx", DemoTests.Last(restart));
+            Assert.Contains("row: i_ppt.png | onedrive_color.png | Talk.pptx", restart.Split("page: ")[2]);
+            // An office presentation's type names both a document and a presentation.
+            Assert.Equal(new[] { "Talk.pptx" }, DemoTests.Rows(DemoTests.Last(restart)));
         }
 
         [Fact]

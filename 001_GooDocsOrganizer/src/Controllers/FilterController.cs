@@ -71,10 +71,9 @@ namespace GooDocsOrganizer.Controllers
             return filteredList;
         }
         /// <summary>
-        /// Each test is independent, so a file that matches several enabled categories is added
-        /// once for each match. The first three tests are case-sensitive and the next four
-        /// lower-case first. For example, "application/vnd.google-apps.document" matches only
-        /// "document". A null MimeType throws.
+        /// A file is added once, under the first enabled category it matches. The first three
+        /// tests are case-sensitive and the next four lower-case first. For example,
+        /// "application/vnd.google-apps.document" matches only "document". A null MimeType throws.
         /// </summary>
         public List<DriveFile> FilterByDocType(List<DriveFile> list)
         {
@@ -85,22 +84,22 @@ namespace GooDocsOrganizer.Controllers
             {
                 if (file.MimeType.Contains("document") && typeCheck["doc"])
                     filteredList.Add(file);
-                if (file.MimeType.Contains("spreadsheet") && typeCheck["sheet"])
+                else if (file.MimeType.Contains("spreadsheet") && typeCheck["sheet"])
                     filteredList.Add(file);
-                if (file.MimeType.Contains("presentation") && typeCheck["ppt"])
+                else if (file.MimeType.Contains("presentation") && typeCheck["ppt"])
                     filteredList.Add(file);
-                if (file.MimeType.ToLower().Contains("video") && typeCheck["video"])
+                else if (file.MimeType.ToLower().Contains("video") && typeCheck["video"])
                     filteredList.Add(file);
-                if (file.MimeType.ToLower().Contains("image") && typeCheck["photo"])
+                else if (file.MimeType.ToLower().Contains("image") && typeCheck["photo"])
                     filteredList.Add(file);
-                if (file.MimeType.ToLower().Contains("audio") && typeCheck["audio"])
+                else if (file.MimeType.ToLower().Contains("audio") && typeCheck["audio"])
                     filteredList.Add(file);
-                if (file.MimeType.ToLower().Contains("pdf") && typeCheck["pdf"])
+                else if (file.MimeType.ToLower().Contains("pdf") && typeCheck["pdf"])
                     filteredList.Add(file);
-                if (file.isArchive(file.MimeType) && typeCheck["archive"])
+                else if (file.isArchive(file.MimeType) && typeCheck["archive"])
                     filteredList.Add(file);
                 // "other" is decided by MimeImage, not by MimeType.
-                if (file.MimeImage.Contains("i_unknown") && typeCheck["other"])
+                else if (file.MimeImage.Contains("i_unknown") && typeCheck["other"])
                     filteredList.Add(file);
             }
 

@@ -107,10 +107,12 @@ namespace GooDocsOrganizer.Views.Dialogs
 
             foreach (ActivityViewModel item in list)
             {
-                // Matches by substring of the MIME type.
+                // Matches by substring of the MIME type; an item is added once.
                 if (item.MimeType.Contains("document") && docCheck.IsChecked)  //document
                     data.Add(item);
-                if (item.MimeType.Contains("spreadsheet") && tableCheck.IsChecked)   //spreadSheet
+                else if (item.MimeType.Contains("spreadsheet") && tableCheck.IsChecked)   //spreadSheet
+                    data.Add(item);
+                else if (item.MimeType.Contains("presentation") && presentCheck.IsChecked)   //presentation
                     data.Add(item);
             }
 
