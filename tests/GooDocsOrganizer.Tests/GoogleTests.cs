@@ -48,9 +48,11 @@ namespace GooDocsOrganizer.Tests
             SignIn("ben.ode@example.com");
             var file = servers.DriveFile("ben.ode@example.com", "Expenses");
             servers.Send(new HttpMethod("PATCH"), "/www.googleapis.com/drive/v3/files/" + file["id"], servers.Token("google", "ben.ode@example.com"), "{\"name\":\"Expenses 2025\"}");
+            servers.Send(HttpMethod.Post, "/www.googleapis.com/drive/v3/files", servers.Token("google", "ben.ode@example.com"), "{\"name\":\"Receipts\"}");
 
             var screen = DemoTests.Last(phone.Run("tap ben.ode@example.com", "screen"));
             Assert.Contains("Expenses 2025", DemoTests.Rows(screen));
+            Assert.Equal("Receipts", DemoTests.Rows(screen)[0]);
             Assert.DoesNotContain("Expenses", DemoTests.Rows(screen));
         }
 
@@ -98,6 +100,13 @@ namespace GooDocsOrganizer.Tests
             Assert.Contains("button: Sheet1\n  button: Sheet2\n", screens[1]);
             Assert.Contains("open https://docs.google.com/document/d/dPlan/edit", output);
             Assert.Contains("open https://docs.google.com/spreadsheets/d/sBudget/edit", output);
+
+            // A file no longer shared with the account cannot be exported.
+            var ben = servers.Token("google", "ben.ode@example.com");
+            servers.Send(HttpMethod.Delete, "/www.googleapis.com/drive/v3/files/dMinutes/permissions/101", ben);
+            output = phone.Run("tap anna.berg@example.com", "tap Meeting minutes", "tap View");
+            servers.Send(HttpMethod.Post, "/www.googleapis.com/drive/v3/files/dMinutes/permissions", ben, "{\"type\":\"user\",\"role\":\"writer\",\"emailAddress\":\"anna.berg@example.com\"}");
+            Assert.Contains("alert: Alert\n  Can't load file", output);
         }
 
         [Fact]
@@ -113,6 +122,7 @@ namespace GooDocsOrganizer.Tests
             Assert.Contains("Budget 2024", screens[1]);
             Assert.DoesNotContain("Team plan", screens[2]);
             Assert.Contains("Budget 2024", screens[2]);
+            Assert.Contains("Pitch deck", screens[2]);
         }
 
         [Fact]

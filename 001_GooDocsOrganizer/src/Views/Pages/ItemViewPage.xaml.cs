@@ -22,7 +22,11 @@ namespace GooDocsOrganizer.Views.Pages
             driveFile = DriveFilesRepository.GetFileById(Id);
             if (driveFile.MimeType == "application/vnd.google-apps.document" || driveFile.MimeType == "application/vnd.google-apps.spreadsheet")
             {
-                _ = Download(driveFile.Id, driveFile.MimeType);
+                Download(driveFile.Id, driveFile.MimeType).SafeFireAndForget(true, ex =>
+                {
+                    Progress.IsVisible = false;
+                    App.ShowAlert("Alert", "Can't load file");
+                });
             }
             else
             {

@@ -5,6 +5,7 @@ using GooDocsOrganizer.Repositories;
 using GooDocsOrganizer.Services;
 using Newtonsoft.Json;
 using System.Collections.Generic;
+using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Threading.Tasks;
@@ -163,6 +164,9 @@ namespace GooDocsOrganizer.Views.Pages
                             }
                         }
                     }
+                    // Files that the cache does not hold yet come first, being the newest, and get
+                    // their rows on save.
+                    files.InsertRange(0, newFiles.Where(newFile => !files.Any(file => file.Id == newFile.Id)).ToList());
                 }
 
                 DriveFilesRepository.FilesList = files;
