@@ -93,10 +93,18 @@ namespace GooDocsOrganizer.Controllers
 
             // StartNew with an async lambda completes at the lambda's first await. The read loop
             // is therefore running before authorisation is sent.
+            // The loop ends when the server closes the socket or the connection drops, after
+            // which IsConnected is false.
             await Task.Factory.StartNew(async () =>
             {
-                while (true)
-                    await ReadMessage();
+                try
+                {
+                    while (IsConnected)
+                        await ReadMessage();
+                }
+                catch (WebSocketException)
+                {
+                }
             },ct.Token, TaskCreationOptions.LongRunning, TaskScheduler.Default);
 
             await SendAuthorisationInfo();

@@ -32,10 +32,8 @@ namespace GooDocsOrganizer.Repositories
         }
         public static string GetChatId(string from, string to)
         {
-            // Uses only the first character of each id, ordered so both directions agree: "b…" and
-            // "a…" give "97_98". Different users sharing first characters get the same id, and an
-            // empty id throws.
-            return System.Math.Min((ushort)from[0], (ushort)to[0]) + "_" + System.Math.Max((ushort)from[0], (ushort)to[0]);
+            // The two whole ids, ordered so both directions agree: "b1" and "a2" give "a2_b1".
+            return string.CompareOrdinal(from, to) < 0 ? from + "_" + to : to + "_" + from;
         }
         public static bool ContainsChatId(string from, string to)
         {

@@ -32,11 +32,14 @@ namespace GooDocsOrganizer.Services
             // Updates the local cache after the send call whether or not the server accepted it.
             messagesService.SendMessage(UserId, toId, message);
             Message msg = MessagesRepository.GetMessage(UserId, toId);
-            // Keeps one local message per sender and recipient pair, replacing its text with the
-            // newest message.
+            // Keeps one local message per sender and recipient pair, replacing it with the newest
+            // message.
             if (msg != null)    // update local messages container
             {
                 msg.Text = message;
+                msg.FromId = UserId;
+                msg.ToId = toId;
+                msg.Date = DateTimeOffset.Now.ToUnixTimeSeconds().ToString();
                 return msg;
             }
 

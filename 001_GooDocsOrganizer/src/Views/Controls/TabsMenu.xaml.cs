@@ -14,13 +14,13 @@ namespace GooDocsOrganizer.Views.Controls
         /// </summary>
         public static readonly BindableProperty SelectedColorProperty =
          BindableProperty.Create("SelectedColor", typeof(Color), typeof(TabsMenu), Color.White, BindingMode.TwoWay, propertyChanged: (bindable, oldValue, newValue) => (bindable as TabsMenu).SelectCurrent());
-        public Color SelectedColor { get; set; } = Color.White;
+        public Color SelectedColor { get => (Color)GetValue(SelectedColorProperty); set => SetValue(SelectedColorProperty, value); }
         public static readonly BindableProperty BarColorProperty =
          BindableProperty.Create("BarColor", typeof(Color), typeof(TabsMenu), Color.Black, BindingMode.TwoWay, propertyChanged: (bindable, oldValue, newValue) => (bindable as TabsMenu).SelectCurrent());
-        public Color BarColor { get; set; } = Color.Black;
+        public Color BarColor { get => (Color)GetValue(BarColorProperty); set => SetValue(BarColorProperty, value); }
         public static readonly BindableProperty InactiveColorProperty =
          BindableProperty.Create("InactiveColor", typeof(Color), typeof(TabsMenu), Color.FromHex("#757575"), BindingMode.TwoWay, propertyChanged: (bindable, oldValue, newValue) => (bindable as TabsMenu).SelectCurrent());
-        public Color InactiveColor { get; set; } = Color.FromHex("#757575");
+        public Color InactiveColor { get => (Color)GetValue(InactiveColorProperty); set => SetValue(InactiveColorProperty, value); }
         public static readonly BindableProperty SelectionChangedProperty =
          BindableProperty.Create("SelectionChanged", typeof(EventHandler<TabsMenuEventArgs>), typeof(TabsMenu), null, BindingMode.TwoWay)
             ;

@@ -6,14 +6,17 @@ namespace GooDocsOrganizer.Views.Dialogs
     {
         protected View DialogView;
         protected IAnimation animation = new TranslateYAnimation();
-        protected SwipeGestureRecognizer swipeGesture = new SwipeGestureRecognizer() { Direction = SwipeDirection.Up };
+        protected SwipeGestureRecognizer swipeGesture = new SwipeGestureRecognizer() { Direction = SwipeDirection.Down };
+        bool shown;
 
         protected override void OnSizeAllocated(double width, double height)
         {
             base.OnSizeAllocated(width, height);
-            // Waits for a real height, since the slide-in animation needs the laid-out size.
-            if (DialogView != null && (DialogView.Height > 0))
+            // Waits for a real height, since the slide-in animation needs the laid-out size, and
+            // runs once, so a later layout neither adds the recognizer again nor replays it.
+            if (DialogView != null && (DialogView.Height > 0) && !shown)
             {
+                shown = true;
                 if (swipeGesture != null)
                 {
                     // OnSizeAllocated can run many times, so the handler is removed before it is

@@ -30,17 +30,19 @@ namespace GooDocsOrganizer.Views.Dialogs
             // Each bar is the full OwnBar width times its share of DocsCount: with width 300 and
             // 12 of 40 documents private, PrivateBar is 90 wide.
             var barWidth = OwnBar.Width;
+            // With no documents every bar is empty, rather than divided by zero.
+            double docsCount = Math.Max(vm.DocsCount, 1);
             // Start alignment makes OwnBar take its narrower WidthRequest instead of filling the
             // row.
             OwnBar.HorizontalOptions = LayoutOptions.Start;
-            OwnBar.WidthRequest = barWidth * ((double)vm.OwnDocs / (double)vm.DocsCount);
-            PrivateBar.WidthRequest = barWidth * ((double)vm.PrivateCount / (double)vm.DocsCount);
-            SharedBar.WidthRequest = barWidth * ((double)vm.SharedCount / (double)vm.DocsCount);
-            PublicLinksBar.WidthRequest = barWidth * ((double)vm.HasPublicLink / (double)vm.DocsCount);
-            MeSharedBar.WidthRequest = barWidth * ((double)vm.SharedToMeDocs / (double)vm.DocsCount);
-            EditBar.WidthRequest = barWidth * ((double)vm.WriteCount / (double)vm.DocsCount);
-            CommentBar.WidthRequest = barWidth * ((double)vm.CommentCount / (double)vm.DocsCount);
-            ViewBar.WidthRequest = barWidth * ((double)vm.ReadCount / (double)vm.DocsCount);
+            OwnBar.WidthRequest = barWidth * ((double)vm.OwnDocs / docsCount);
+            PrivateBar.WidthRequest = barWidth * ((double)vm.PrivateCount / docsCount);
+            SharedBar.WidthRequest = barWidth * ((double)vm.SharedCount / docsCount);
+            PublicLinksBar.WidthRequest = barWidth * ((double)vm.HasPublicLink / docsCount);
+            MeSharedBar.WidthRequest = barWidth * ((double)vm.SharedToMeDocs / docsCount);
+            EditBar.WidthRequest = barWidth * ((double)vm.WriteCount / docsCount);
+            CommentBar.WidthRequest = barWidth * ((double)vm.CommentCount / docsCount);
+            ViewBar.WidthRequest = barWidth * ((double)vm.ReadCount / docsCount);
             // The flag is set only once the bars have been sized.
             App.appSettings.ReportShowed = true;
         }
