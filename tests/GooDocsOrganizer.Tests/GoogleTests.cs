@@ -47,8 +47,9 @@ namespace GooDocsOrganizer.Tests
         {
             SignIn("ben.ode@example.com");
             var file = servers.DriveFile("ben.ode@example.com", "Expenses");
-            servers.Send(new HttpMethod("PATCH"), "/www.googleapis.com/drive/v3/files/" + file["id"], servers.Token("google", "ben.ode@example.com"), "{\"name\":\"Expenses 2025\"}");
-            servers.Send(HttpMethod.Post, "/www.googleapis.com/drive/v3/files", servers.Token("google", "ben.ode@example.com"), "{\"name\":\"Receipts\"}");
+            var ben = servers.Token("google", "ben.ode@example.com");
+            servers.Send(new HttpMethod("PATCH"), "/www.googleapis.com/drive/v3/files/" + file["id"], ben, "{\"name\":\"Expenses 2025\"}");
+            servers.Send(HttpMethod.Post, "/www.googleapis.com/drive/v3/files", ben, "{\"name\":\"Receipts\"}");
 
             var screen = DemoTests.Last(phone.Run("tap ben.ode@example.com", "screen"));
             Assert.Contains("Expenses 2025", DemoTests.Rows(screen));

@@ -19,9 +19,6 @@ namespace GooDocsOrganizer.Views.Dialogs
                 shown = true;
                 if (swipeGesture != null)
                 {
-                    // OnSizeAllocated can run many times, so the handler is removed before it is
-                    // added to keep one subscription and one Close per swipe.
-                    swipeGesture.Swiped -= SwipeGesture_Swiped;
                     swipeGesture.Swiped += SwipeGesture_Swiped;
                     DialogView.GestureRecognizers.Add(swipeGesture);
                 }
