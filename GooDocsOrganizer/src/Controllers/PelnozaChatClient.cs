@@ -121,14 +121,10 @@ namespace GooDocsOrganizer.Controllers
             {
                 result = await client.ReceiveAsync(buffer, ct.Token);
 
-                var messageString = Encoding.UTF8.GetString(buffer.Array).TrimEnd('\0');
-
-           
-
                 // Each received chunk refreshes the open chat page, if there is one.
                 if(Views.Pages.ChatPage.Instance != null)
                     Views.Pages.ChatPage.Instance.UpdateMessagesAsync();
-                await App.pelnozaService.SetBadgeNumeberAsync();
+                await App.pelnozaService.SetBadgeNumberAsync();
             }
             while (result.EndOfMessage == false);
         }

@@ -19,7 +19,7 @@ namespace GooDocsOrganizer.Services
         public List<DriveUser> shareUsersList;
          
         // task to set badge icon near app
-        public async Task SetBadgeNumeberAsync()
+        public async Task SetBadgeNumberAsync()
         {
             // Needs messagesService and a set UserId before it is called.
             int unreadMsgCount = await messagesService.GetUnreadedMessagesAsync(UserId);
@@ -75,7 +75,7 @@ namespace GooDocsOrganizer.Services
         public DriveUser GetUser(string id)
         {
                // Returns null when no user matches, and throws if goDocsUsers has not been loaded.
-               return goDocsUsers.Find(x => x.GoDocsId.Equals(id));;
+               return goDocsUsers.Find(x => x.GoDocsId.Equals(id));
         }
         
         public bool ContainsChatId(string user_id)
@@ -93,10 +93,10 @@ namespace GooDocsOrganizer.Services
         /// <summary>
         /// Exceptions thrown here cannot be caught by the caller, because the method is async void.
         /// </summary>
-        public async void SetMessagesReaed(string fromId)
+        public async void SetMessagesRead(string fromId)
         {
             await messagesService.SetMessagesReaded(fromId, UserId);
-            await SetBadgeNumeberAsync();
+            await SetBadgeNumberAsync();
         }
 
         public abstract Task<string> GetLastVisitedTime();

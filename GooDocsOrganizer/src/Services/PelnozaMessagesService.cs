@@ -34,7 +34,7 @@ namespace GooDocsOrganizer.Services
         public override async Task<ObservableCollection<Message>> GetMessagesAsync(string userId, string fromId = "")
         {
             var messages = await PelnozaService.SendAsync<ObservableCollection<Message>>(HttpMethod.Get, "messages/" + userId + "?from=" + fromId);
-            await App.pelnozaService.SetBadgeNumeberAsync();
+            await App.pelnozaService.SetBadgeNumberAsync();
             return messages;
         }
 

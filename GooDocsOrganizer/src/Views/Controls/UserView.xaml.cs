@@ -9,15 +9,15 @@ namespace GooDocsOrganizer.Views.Controls
     {
         public string ProfileName
         {
-            get { return (string)GetValue(UserNamePropertie); }
-            set { SetValue(UserNamePropertie, value); }
+            get { return (string)GetValue(ProfileNameProperty); }
+            set { SetValue(ProfileNameProperty, value); }
         }
 
         /// <summary>
         /// The registered name must stay "ProfileName", matching the wrapper property, so XAML
         /// attributes and bindings resolve; unset values read as an empty string.
         /// </summary>
-        public static readonly BindableProperty UserNamePropertie =
+        public static readonly BindableProperty ProfileNameProperty =
                    BindableProperty.Create("ProfileName",
                                             typeof(string),
                                             typeof(UserView),

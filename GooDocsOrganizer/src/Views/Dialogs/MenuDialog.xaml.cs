@@ -43,7 +43,7 @@ namespace GooDocsOrganizer.Views.Dialogs
             AddButton.Children[AddButton.Children.Count - 1].Rotation = AddButtons.IsVisible ? 180 : 0;
         }
 
-        void SareReport_Tapped(object s, EventArgs e)
+        void ShareReport_Tapped(object s, EventArgs e)
         {
             Close();
             App.MainLayout.Children.Add(new Views.Dialogs.ReportDialog());
@@ -66,7 +66,7 @@ namespace GooDocsOrganizer.Views.Dialogs
             await App.navigation.PushAsync(new Views.Pages.GroupPage(family));
         }
 
-        void ShowThash_Tapped(object s, EventArgs e)
+        void ShowTrash_Tapped(object s, EventArgs e)
         {
             Close();
             App.MainLayout.Children.Add(new Dialogs.ThrashDialog());

@@ -11,17 +11,17 @@ namespace GooDocsOrganizer.Views.Lists
         public MessagesListView()
         {
             InitializeComponent();
-                        var mdf = new MessagesListViewModel(MessagesList);
-                        BindingContext = mdf;
-						// This direct assignment replaces the XAML binding to chats.
-						MessagesList.ItemsSource = mdf.chats;
+            var vm = new MessagesListViewModel(MessagesList);
+            BindingContext = vm;
+            // This direct assignment replaces the XAML binding to chats.
+            MessagesList.ItemsSource = vm.chats;
         }
         void MessagesList_ItemTapped(object s, ItemTappedEventArgs e)
         {
-            var d = e.Item as ChatViewModel;
+            var chat = e.Item as ChatViewModel;
             // Cleared before the page opens, so the row drops its new-message mark.
-            d.IsNewMessage = false;
-            App.navigation.PushAsync(new ChatPage(d));
+            chat.IsNewMessage = false;
+            App.navigation.PushAsync(new ChatPage(chat));
         }
     }
 }

@@ -59,7 +59,7 @@ namespace GooDocsOrganizer.Views.Pages
                 foreach (var message in messages.OrderBy(m => long.TryParse(m.Date, out long seconds) ? seconds : 0))
                     ShowMessage(message);
 
-                App.pelnozaService.SetMessagesReaed(otherUser.GoDocsId);
+                App.pelnozaService.SetMessagesRead(otherUser.GoDocsId);
             });
         }
 
