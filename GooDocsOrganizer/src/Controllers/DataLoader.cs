@@ -30,8 +30,7 @@ namespace GooDocsOrganizer.Controllers
         /// </summary>
         private async Task<List<DriveFile>> GetNewFiles(UserProfile profile, DateTime lastTime)
         {
-            var files = await profile.Token.service.GetDriveModifiedFiles(lastTime.ToString("o"), profile);
-            return files;
+            return await profile.Token.service.GetDriveModifiedFiles(lastTime.ToString("o"), profile);
         }
 
         private async Task GetFiles(UserProfile profile)

@@ -96,7 +96,7 @@ namespace GooDocsOrganizer.Views.Dialogs
             SelectUserDialog view = new SelectUserDialog(file);
             view.onClose += (string email) =>
             {
-                ((InviteStack.Children[0] as Button)).Text = email;
+                (InviteStack.Children[0] as Button).Text = email;
             };
             
             App.MainLayout.Children.Add(view);
@@ -114,7 +114,7 @@ namespace GooDocsOrganizer.Views.Dialogs
         }
         private async Task InviteUser(string email, string role)
         {
-            Permission permission = (await PermissionController.InviteUser(email, file, role));
+            Permission permission = await PermissionController.InviteUser(email, file, role);
             MainStack.Children.Add(new AccessView(permission));
         }
 

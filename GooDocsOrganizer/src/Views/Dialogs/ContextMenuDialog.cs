@@ -35,7 +35,7 @@ namespace GooDocsOrganizer.Views.Dialogs
         void ChangeAccess_Clicked(object sender, EventArgs e)
         {
             var dialog = new AccessSettingsDialog(file);
-            ((Parent as Grid).Children as IList<View>).Add(dialog);
+            (Parent as Grid).Children.Add(dialog);
         }
 
         async void View_Clicked(object s, EventArgs e)
@@ -83,7 +83,7 @@ namespace GooDocsOrganizer.Views.Dialogs
 
         void Rename_Clicked(object s, EventArgs e)
         {
-            ((Parent as Grid).Children as IList<View>).Add(new RenameDialog(file));
+            (Parent as Grid).Children.Add(new RenameDialog(file));
         }
 
         async void Delete_Clicked(object s, EventArgs e)
@@ -108,7 +108,7 @@ namespace GooDocsOrganizer.Views.Dialogs
         /// </summary>
         void History_Clicked(object s, EventArgs e)
         {
-            ((App.MainLayout.Children) as IList<View>).Add(new FileHistoryDialog(file));
+            App.MainLayout.Children.Add(new FileHistoryDialog(file));
         }
     }
 }

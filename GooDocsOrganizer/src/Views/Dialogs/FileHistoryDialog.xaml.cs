@@ -17,7 +17,7 @@ namespace GooDocsOrganizer.Views.Dialogs
             animation = new TranslateYAnimation();
             InitializeComponent();
             DialogView = Dialog;
-            // Swiping Down closes this dialog; the base default direction is Up.
+            // Swiping Down closes this dialog.
             swipeGesture.Direction = SwipeDirection.Down;
         }
         public FileHistoryDialog(DriveFile driveFile)

@@ -35,14 +35,14 @@ namespace GooDocsOrganizer.Views.Dialogs
             // Start alignment makes OwnBar take its narrower WidthRequest instead of filling the
             // row.
             OwnBar.HorizontalOptions = LayoutOptions.Start;
-            OwnBar.WidthRequest = barWidth * ((double)vm.OwnDocs / docsCount);
-            PrivateBar.WidthRequest = barWidth * ((double)vm.PrivateCount / docsCount);
-            SharedBar.WidthRequest = barWidth * ((double)vm.SharedCount / docsCount);
-            PublicLinksBar.WidthRequest = barWidth * ((double)vm.HasPublicLink / docsCount);
-            MeSharedBar.WidthRequest = barWidth * ((double)vm.SharedToMeDocs / docsCount);
-            EditBar.WidthRequest = barWidth * ((double)vm.WriteCount / docsCount);
-            CommentBar.WidthRequest = barWidth * ((double)vm.CommentCount / docsCount);
-            ViewBar.WidthRequest = barWidth * ((double)vm.ReadCount / docsCount);
+            OwnBar.WidthRequest = barWidth * (vm.OwnDocs / docsCount);
+            PrivateBar.WidthRequest = barWidth * (vm.PrivateCount / docsCount);
+            SharedBar.WidthRequest = barWidth * (vm.SharedCount / docsCount);
+            PublicLinksBar.WidthRequest = barWidth * (vm.HasPublicLink / docsCount);
+            MeSharedBar.WidthRequest = barWidth * (vm.SharedToMeDocs / docsCount);
+            EditBar.WidthRequest = barWidth * (vm.WriteCount / docsCount);
+            CommentBar.WidthRequest = barWidth * (vm.CommentCount / docsCount);
+            ViewBar.WidthRequest = barWidth * (vm.ReadCount / docsCount);
             // The flag is set only once the bars have been sized.
             App.appSettings.ReportShowed = true;
         }

@@ -96,12 +96,12 @@ namespace GooDocsOrganizer.Views.Pages
             Progress.IsVisible = true;
             progressBar.Progress = 0;
             await App.accountManager.GetProfilesFromDatabase();
-            progressBar.Progress = 0.30000001192092896;
+            progressBar.Progress = 0.3f;
             // Without saved profiles the page stays visible so the user can pick a sign-in option.
             if (ProfilesRepository.profiles.Count > 0)
             {
                 await GetDataFromLocalDatabase();
-                progressBar.Progress = 0.800000011920929;
+                progressBar.Progress = 0.8f;
                 // A fresh full load is needed only when nothing is cached; otherwise only the pelnoza
                 // data is refreshed.
                 if (DriveFilesRepository.FilesList.Count == 0)
@@ -112,7 +112,7 @@ namespace GooDocsOrganizer.Views.Pages
                 {
                     DataLoader loader = new DataLoader();
                     await loader.GetPelnozaData();
-                    progressBar.Progress = 0.9800000190734863;
+                    progressBar.Progress = 0.98f;
                 }
                 await GoToMainPage();
             }

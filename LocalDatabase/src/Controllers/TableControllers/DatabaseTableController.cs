@@ -67,8 +67,7 @@ namespace LocalDatabase.Controllers.TableControllers
 
         public Task<int> ClearTable()
         {
-            var result = Database.DeleteAllAsync<T>();
-            return result;
+            return Database.DeleteAllAsync<T>();
         }
 
         /// <summary>
