@@ -208,13 +208,11 @@ public static class GoogleServer
             return Results.File(zip.ToArray(), "application/zip");
         }));
 
-        // Drive Activity v2: itemName or ancestorName "items/ID" ("items/root" or neither: every visible file); newest first.
-        app.MapPost("/driveactivity.googleapis.com/v2/activity:query", (HttpRequest req, JsonObject body) => Auth(req, email =>
+        // Drive Activity v2: the activities of every file the account can see; newest first.
+        app.MapPost("/driveactivity.googleapis.com/v2/activity:query", (HttpRequest req) => Auth(req, email =>
         {
-            string item = ((string)body["itemName"])?.Replace("items/", ""), ancestor = ((string)body["ancestorName"])?.Replace("items/", "");
-            bool Under(File f, int depth) => depth < 50 && f.Parents.Any(p => p == ancestor || files.FirstOrDefault(x => x.Id == p) is File up && Under(up, depth + 1));
             var list = acts.Select(a => (a, f: Find(a.FileId, email)))
-                .Where(x => x.f != null && (item == null || x.f.Id == item) && (ancestor == null || ancestor == "root" || Under(x.f, 0)))
+                .Where(x => x.f != null)
                 .OrderByDescending(x => x.a.Time).ToList();
             var o = new JsonObject();
             if (list.Count > 0)

@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Google.Apis.DriveActivity.v2.Data;
 using GooDocsOrganizer.Model;
+using GooDocsOrganizer.Repositories;
+using Newtonsoft.Json.Linq;
 
 namespace GooDocsOrganizer.Services
 {
@@ -15,6 +18,19 @@ namespace GooDocsOrganizer.Services
         protected BaseDriveService(AccessToken token)
         {
             this.token = token;
+        }
+
+        /// <summary>
+        /// The signed-in account of this token.
+        /// </summary>
+        protected UserProfile Profile => ProfilesRepository.profiles.Find(x => x.Token == token);
+
+        /// <summary>
+        /// A request with this token; the JSON answer.
+        /// </summary>
+        protected Task<JObject> Send(HttpMethod method, string address, object body = null)
+        {
+            return Network.JsonAsync(method, address, token.access_token, body);
         }
 
         public abstract Task<List<DriveFile>> GetDriveFiles(UserProfile profile);
@@ -34,8 +50,8 @@ namespace GooDocsOrganizer.Services
         public abstract Task<Permission> AddPermission(string fileId, string type, string role, string email);
         public abstract Task DeletePermission(string fileId, string permissionId);
         /// <summary>
-        /// The account's activities, or one file's when fileId is given.
+        /// The account's activities.
         /// </summary>
-        public abstract Task<List<DriveActivity>> GetActivities(string fileId = null);
+        public abstract Task<List<DriveActivity>> GetActivities();
     }
 }

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Google.Apis.DriveActivity.v2.Data;
 using GooDocsOrganizer.Helpers;
 using GooDocsOrganizer.Model;
-using GooDocsOrganizer.Repositories;
 using Newtonsoft.Json.Linq;
 
 namespace GooDocsOrganizer.Services
@@ -24,8 +23,6 @@ namespace GooDocsOrganizer.Services
         public DemoDriveService(AccessToken token) : base(token)
         {
         }
-
-        UserProfile Profile => ProfilesRepository.profiles.Find(x => x.Token == token);
 
         static async Task<JArray> Files()
         {
@@ -161,14 +158,11 @@ namespace GooDocsOrganizer.Services
         }
 
         /// <summary>
-        /// The account's activities, newest first, or one file's when fileId is given.
+        /// The account's activities, newest first.
         /// </summary>
-        public override async Task<List<DriveActivity>> GetActivities(string fileId = null)
+        public override async Task<List<DriveActivity>> GetActivities()
         {
-            var activities = (await Activities()).ToObject<List<DriveActivity>>();
-            if (fileId != null)
-                activities = activities.FindAll(x => x.Targets.Any(t => t.DriveItem?.Name == "items/" + fileId));
-            return activities;
+            return (await Activities()).ToObject<List<DriveActivity>>();
         }
     }
 }

@@ -53,13 +53,6 @@ namespace GooDocsOrganizer.Services
         const string FileFields = "id,name,mimeType,parents,ownedByMe,explicitlyTrashed,createdTime,modifiedTime,viewedByMeTime,modifiedByMeTime,"
             + "owners(displayName,emailAddress,photoLink),permissions(id,type,role,emailAddress,displayName,photoLink)";
 
-        UserProfile Profile => ProfilesRepository.profiles.Find(x => x.Token == token);
-
-        Task<JObject> Send(HttpMethod method, string address, object body = null)
-        {
-            return Network.JsonAsync(method, address, token.access_token, body);
-        }
-
         /// <summary>
         /// Every page of a files list query as the JSON of one files list; a null q lists every
         /// file the account can open, trashed ones too.
@@ -174,9 +167,9 @@ namespace GooDocsOrganizer.Services
         }
 
         /// <summary>
-        /// Drive Activity's query, every page of it: of one item, or of the whole drive.
+        /// Drive Activity's query of the whole drive, every page of it.
         /// </summary>
-        public override async Task<List<DriveActivity>> GetActivities(string fileId = null)
+        public override async Task<List<DriveActivity>> GetActivities()
         {
             var activities = new List<DriveActivity>();
             string page = null;
@@ -184,7 +177,6 @@ namespace GooDocsOrganizer.Services
             {
                 var answer = await Send(HttpMethod.Post, "https://driveactivity.googleapis.com/v2/activity:query", new
                 {
-                    itemName = fileId == null ? null : "items/" + fileId,
                     pageSize = 100,
                     pageToken = page
                 });

@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Google.Apis.DriveActivity.v2.Data;
 using GooDocsOrganizer.Model;
-using GooDocsOrganizer.Repositories;
 using Newtonsoft.Json.Linq;
 
 namespace GooDocsOrganizer.Services
@@ -21,13 +20,6 @@ namespace GooDocsOrganizer.Services
 
         public MicrosoftDriveService(AccessToken token) : base(token)
         {
-        }
-
-        UserProfile Profile => ProfilesRepository.profiles.Find(x => x.Token == token);
-
-        Task<JObject> Send(HttpMethod method, string address, object body = null)
-        {
-            return Network.JsonAsync(method, address, token.access_token, body);
         }
 
         /// <summary>
@@ -162,7 +154,7 @@ namespace GooDocsOrganizer.Services
         /// <summary>
         /// Graph keeps no activity list for OneDrive items: a OneDrive account has none.
         /// </summary>
-        public override Task<List<DriveActivity>> GetActivities(string fileId = null)
+        public override Task<List<DriveActivity>> GetActivities()
         {
             return Task.FromResult(new List<DriveActivity>());
         }
