@@ -71,17 +71,8 @@ namespace GooDocsOrganizer.Controllers
             {
                 foreach (var permission in file.Permissions)
                 {
-                    if (string.IsNullOrEmpty(permission.EmailAddress))
-                        continue;
-
-                    DriveUser user = users.Find(x => x.Email == permission.EmailAddress);
-                    if (user == null)
-                    {
-                        user = new DriveUser() { Name = permission.DisplayName ?? permission.EmailAddress, Email = permission.EmailAddress, Photo = permission.PhotoLink };
-                        users.Add(user);
-                    }
-                    if (!user.AllDocs.Contains(file))
-                        user.AllDocs.Add(file);
+                    if (!string.IsNullOrEmpty(permission.EmailAddress))
+                        UsersRepository.AddAccess(users, permission.EmailAddress, permission, file);
                 }
             }
 

@@ -45,22 +45,13 @@ namespace GooDocsOrganizer
 
         static async Task<Permission> AddPermission(DriveFile file, string type, string role, string email)
         {
+            // Every drive service gives the permission with its FileId set.
             Permission permission = await file.driveService.AddPermission(file.Id, type, role, email);
-            permission.FileId = file.Id;
             file.Permissions.Add(permission);
 
             // A person new to the files joins the people list with this one file.
             if (email != null)
-            {
-                DriveUser user = UsersRepository.GetUser(email);
-                if (user == null)
-                {
-                    user = new DriveUser() { Name = permission.DisplayName ?? email, Email = email, Photo = permission.PhotoLink };
-                    UsersRepository.UsersList.Add(user);
-                }
-                if (!user.AllDocs.Contains(file))
-                    user.AllDocs.Add(file);
-            }
+                UsersRepository.AddAccess(UsersRepository.UsersList, email, permission, file);
             await App.filesManager.SaveFilesToDatabase();
 
             return permission;

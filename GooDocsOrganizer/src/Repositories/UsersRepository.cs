@@ -20,6 +20,21 @@ namespace GooDocsOrganizer.Repositories
         }
 
         /// <summary>
+        /// The person of email, added to users when new, can open the file.
+        /// </summary>
+        public static void AddAccess(List<DriveUser> users, string email, Permission permission, DriveFile file)
+        {
+            DriveUser user = users.Find(x => x.Email == email);
+            if (user == null)
+            {
+                user = new DriveUser() { Name = permission.DisplayName ?? email, Email = email, Photo = permission.PhotoLink };
+                users.Add(user);
+            }
+            if (!user.AllDocs.Contains(file))
+                user.AllDocs.Add(file);
+        }
+
+        /// <summary>
         /// Everyone but the signed-in accounts who can open at least one file they own.
         /// </summary>
         public static List<DriveUser> GetUsersWithMyDocsAccess()
