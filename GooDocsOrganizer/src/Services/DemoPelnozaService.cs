@@ -15,8 +15,7 @@ namespace GooDocsOrganizer.Services
     public class DemoPelnozaService : BasePelnozaService
     {
         /// <summary>
-        /// Pelnoza ids by email, the demo people's first. The chat ids use an id's first
-        /// character, so each starts with its own letter.
+        /// Pelnoza ids by email, the demo people's first.
         /// </summary>
         static readonly Dictionary<string, string> ids = new Dictionary<string, string>()
         {
